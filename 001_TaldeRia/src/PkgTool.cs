@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using UnityEngine.Networking;
 using System.Linq;
 
 namespace TaldeRia {

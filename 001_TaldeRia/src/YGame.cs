@@ -240,7 +240,7 @@ namespace TaldeRia
                         mDLFailQueue.Enqueue(info);
                         if (File.Exists(tmpDownloadPath)) File.Delete(tmpDownloadPath);
                     }
-                    info.Status = IsContinue ? DL_FILE_STATUS.DL_SUCC : DL_FILE_STATUS.DL_FAILD;
+                    info.Status = IsContinue ? DL_FILE_STATUS.DL_SUCCESS : DL_FILE_STATUS.DL_FAILD;
                 }
             }
             catch (Exception e)
@@ -973,7 +973,7 @@ namespace TaldeRia
                         mDLFailQueue.Enqueue(info);
                         if (File.Exists(tmpDownloadPath)) File.Delete(tmpDownloadPath);
                     }
-                    info.Status = IsContinue ? DL_FILE_STATUS.DL_SUCC : DL_FILE_STATUS.DL_FAILD;
+                    info.Status = IsContinue ? DL_FILE_STATUS.DL_SUCCESS : DL_FILE_STATUS.DL_FAILD;
                 }
             }
             catch (Exception e)
