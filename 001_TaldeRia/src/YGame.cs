@@ -460,7 +460,6 @@ namespace TaldeRia
                             foreach (var item in localbgRes)
                             {
                                 mDict[item.fn] = item;
-                                item.Status = DL_FILE_STATUS.READY;
                             }
                         }
                     }
@@ -713,8 +712,8 @@ namespace TaldeRia
                     }
                 }
             }
-            SyncProgress();
             Interlocked.Decrement(ref nOfDL);
+            SyncProgress();
         }
         public void RuntimeDL(string fileName, Action<bool> dlFinish)
         {
@@ -935,8 +934,8 @@ namespace TaldeRia
                     }
                 }
             }
-            SyncUpResProgress();
             Interlocked.Decrement(ref nOfDL);
+            SyncUpResProgress();
         }
         async void DownUpDateeRes(DLResInfo info, Action<DLResInfo, bool> dlFinish)
         {
