@@ -266,6 +266,7 @@ namespace TaldeRia
         void OnDLFinish()
         {
             SetJGStep(JG_STEP.BgDownloadFinish);
+            SyncProgress();
             SaveBgDLPkgInfo();
         }
         void SaveBgDLPkgInfo()
