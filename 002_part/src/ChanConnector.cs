@@ -1,10 +1,7 @@
 using UnityEngine;
-using Framework.Common.Base;
 using System;
 using LitJson;
 using System.Security.Cryptography;
-using Framework.Common.Log;
-using Framework.Common.Debug;
 /// <summary>
 /// 负责接 文件名：ChanConnector.cs
 ///功能描述：作用是与java端的ZySdk插件交互

@@ -1,0 +1,106 @@
+/// <summary>
+/// 渠道SDK的平台包装: ChanConnector 调用的全部接口
+/// </summary>
+public interface IPlatformWrapper
+{
+    void setDebugMode(bool debugMode);
+    void initChannelSDK();
+    void releaseChannelSDK();
+    void checkAppUpdate();
+    void startLogin();
+    void RoleCreatePageEvent();
+    void showToolBar();
+    void hideToolBar();
+    void pay(string jsonData);
+    void exitGame();
+    void updateRoleInfo(string serverName, string roleName, string serverId,
+                        string gameRoleID, string gameUserBalance, string vipLevel,
+                        string gameUserLevel, string partyName, string creatTime, string partyId, string infoType);
+    void startLogout();
+    void onBackToLoginEnd();
+    void showSwitchAndBindDialog();
+    void showTransferCustomDialog(string roleID, string level);
+    void reqPaymentGoodsList();
+    void startPaymentWithGoodInfo(BGPayGoodInfo goodInfo);
+    void enterUserCenter();
+    void showCallCenter();
+    void enterBBS();
+    void onFinishLoaded(long duration);
+    void onActivate();
+    void onEnterRegisterPage();
+    void onEnterLoginPage();
+    void onLoginSuccess(string userId);
+    void onEnterBackground();
+    void setAccountInfo(string userId, string userName, string roleId, string roleName, int roleLevel, int gender, int age, string gameServer);
+    void onEvent(string eventName, string dict);
+    void onMissionCallBack(string missionId, int state);
+    void onEnterChargePage(string eventSource);
+    void onChargeCallBack(string orderId, string iapId, int currencyAmount,
+        string currencyType, double virtualCurrencyAmount, string paymentType, int state);
+    void onReward(double virtualCurrencyAmount, string reason);
+    void onPurchase(string item, int number, double price);
+    void onUse(string item, int number, double price);
+    void onPause();
+    void onResume();
+    void onDestroy();
+    int getPlatformId();
+    string getChannelData();
+    string getGameId();
+    string getGameKey();
+    string GetDeviceId();
+    string GetChannelType();
+    string GetDeviceVendor();
+    string GetPlatformEnName();
+    string GetPlatformCnName();
+    string GetChannelId();
+    string GetChannelName();
+    void BatchPaymentVerify();
+    void RemovePaymentRecord(string orderId);
+    bool IsYSDKChannel();
+    void YSDKStartLogin(int platformId);
+    void YSDKSetOrderId(string orderId);
+    void SetTradeInfo(string tradeInfo);
+    int YSDKGetPlatformId();
+    string GetIdfa();
+    string GetUUIDInKeyChain();
+    string GetDeviceSN();
+    string GetPackageName();
+    void YSDKPerformFeature(string type);
+    void RequestOppoVipInfo();
+    bool IsFromOppoGameCenter();
+    void LaunchOppoGameCenter();
+    void LaunchOppoForum();
+    void LaunchVivoForum();
+    void ShowHudTips(string tips);
+    void CloseHudTips();
+    void RequestRealNameInfo();
+    void ShowUserCenter();
+    void ResourceServerVisit(string url, string resourceId);
+    void AppVersionCheck(string version);
+    void ResourceLoading(string resourceId);
+    void ResourceUpdateStart(string resourceId);
+    void ResourceUpdate(string resourceId, string result);
+    void GameServerListed(string daquId, string qufuId, string result);
+    long getAvaliableStorageSize();
+    void RoleLoginRequested(string roleID, string serverID);
+    void JoinUnion();
+    void GameTaskMoveEvent(string desc);
+    void OnFirstPurchase();
+    void GameUnionUserJoinedEventAndAfCustomerUserId(string rold);
+    void GameTaskMovedEvent(string gameTaskStr, string rold);
+    void GameLevelChangedEvent(string level, string rold);
+    void GameRealmLevelEvent(string level, string rold);
+    void GameChooseProfessionEvent(string jobName);
+    void GameVIPLevelEvent(string vipLevel);
+    void requestPermission(string permission);
+    void InitProduct(string jsonStr);
+    void ShowQuestion();
+    void getVerifyCodeCheck(string areaCode, string phone);
+    void getBindPhoneAccount(string areaCode, string phone, string smsCode);
+    void getAreaCodeList();
+    void getBindCheck();
+    void RecordDot(string eventCode);
+    void getEventData(string jsonStr);
+    bool IsSDKBind();
+    void SetFiveStarDialogListener(string roleId, string serverId);
+}
