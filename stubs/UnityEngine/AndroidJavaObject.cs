@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's bridge to Java (AndroidJavaObject, AndroidJavaClass). There is no JVM:
-// each call is recorded as (class, method, args); a call answers what a test set for its method, else default.
+// each call is recorded as (class, method, args) and logged; a call answers what a test set for its method, else default.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,6 +18,7 @@ namespace UnityEngine
         protected object Record(string method, object[] args)
         {
             Calls.Add((className, method, args));
+            Debug.Log("AndroidJavaClass " + className + "." + method + "(" + string.Join(", ", args) + ")");
             return Answers.TryGetValue(method, out var answer) ? answer : null;
         }
     }
