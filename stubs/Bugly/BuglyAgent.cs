@@ -4,9 +4,9 @@ using UnityEngine;
 
 public static class BuglyAgent
 {
-    public static bool ExceptionHandlerEnabled { get; private set; }
-    public static string Channel { get; private set; }
-    public static string UserId { get; private set; }
+    public static bool ExceptionHandlerEnabled;
+    public static string Channel;
+    public static string UserId;
 
     public static void ConfigDebugMode(bool enable)
     {
