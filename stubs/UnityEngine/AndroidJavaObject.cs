@@ -18,7 +18,7 @@ namespace UnityEngine
         protected object Record(string method, object[] args)
         {
             Calls.Add((className, method, args));
-            Debug.Log("AndroidJavaClass " + className + "." + method + "(" + string.Join(", ", args) + ")");
+            Debug.Log("Java " + className + "." + method + "(" + string.Join(", ", args) + ")");
             return Answers.TryGetValue(method, out var answer) ? answer : null;
         }
     }
