@@ -497,6 +497,7 @@ public class ABTest : MonoBehaviour
 		}
 		CurSelectDataObj = null;
 		mResPath = string.Empty;
+		curPage = 1;
 		// Scans before updating CurAssetType, so the list is built for tAT while CurAssetType
 		// still holds the old type.
 		Refresh(tAT);
@@ -843,8 +844,8 @@ public class ABTest : MonoBehaviour
 			break;
 		}
 		}
-		// Refills the visible page using the current page number, which is not reset when the type
-		// changes.
+		// Refills the visible page using the current page number, which OnAssetTypeBtnClicked resets
+		// to 1 when the type changes.
 		Refresh(curPage, ref dataLst);
 	}
 

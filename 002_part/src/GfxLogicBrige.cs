@@ -1,3 +1,5 @@
+using Shark;
+
 /// <summary>
 /// 逻辑层与渠道/资源之间共享的数据
 /// </summary>
@@ -11,4 +13,5 @@ public class GfxLogicBrige
     public string UUIDInKeyChain;
     public string ChannelType;
     public string ServerName;
+    public AssetBundleManager ABManager;
 }
