@@ -266,6 +266,7 @@ namespace TaldeRia
         void OnDLFinish()
         {
             SetJGStep(JG_STEP.BgDownloadFinish);
+            SyncProgress();
             SaveBgDLPkgInfo();
         }
         void SaveBgDLPkgInfo()
@@ -460,7 +461,6 @@ namespace TaldeRia
                             foreach (var item in localbgRes)
                             {
                                 mDict[item.fn] = item;
-                                item.Status = DL_FILE_STATUS.READY;
                             }
                         }
                     }
@@ -713,8 +713,8 @@ namespace TaldeRia
                     }
                 }
             }
-            SyncProgress();
             Interlocked.Decrement(ref nOfDL);
+            SyncProgress();
         }
         public void RuntimeDL(string fileName, Action<bool> dlFinish)
         {
@@ -935,8 +935,8 @@ namespace TaldeRia
                     }
                 }
             }
-            SyncUpResProgress();
             Interlocked.Decrement(ref nOfDL);
+            SyncUpResProgress();
         }
         async void DownUpDateeRes(DLResInfo info, Action<DLResInfo, bool> dlFinish)
         {
