@@ -47,10 +47,9 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) { }
 
-        /// <summary>A copy of a GameObject (with its components and children) or of a component's GameObject.</summary>
+        /// <summary>A copy of a GameObject, with its components and children.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is Component c) return (T)(Object)((GameObject)Clone(c.gameObject, null)).GetComponent(c.GetType());
             return (T)Clone(original, null);
         }
 
@@ -74,7 +73,6 @@ namespace UnityEngine
         bool active = true;
         public int layer { get; set; }
         public Transform transform { get; }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
 
         public GameObject(string name = "New Game Object")
@@ -102,7 +100,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
     }
 
     public class Component : Object
