@@ -23,7 +23,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !Alive(this); }
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name; }
 
         /// <summary>Destroys at once (Unity waits for the frame's end): OnDestroy runs, and the object then compares equal to null.</summary>
         public static void Destroy(Object obj)
@@ -144,6 +143,5 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public override string ToString() { return $"({x}, {y}, {z})"; }
     }
 }
