@@ -37,7 +37,11 @@ public sealed class Cdn : IDisposable
     {
         var src = Dir + "/src-" + name;
         HashUtil.DelAndCreateDir(src);
-        foreach (var f in files) File.WriteAllText(src + "/" + f.Key, f.Value);
+        foreach (var f in files)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(src + "/" + f.Key));
+            File.WriteAllText(src + "/" + f.Key, f.Value);
+        }
         var www = Dir + "/www/" + name;
         HashUtil.CreateDirIfNotExist(www);
         if (whole)

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
+using System.Net.Http;
+using System.Threading.Tasks;
 using LitJson;
 using TaldeRia;
-using UnityEngine;
 using Xunit;
 
 public class PkgToolTests : IClassFixture<Cdn>
@@ -80,12 +80,27 @@ public class PkgToolTests : IClassFixture<Cdn>
 
     static void UnzipCDN(string dir, string url)
     {
-        var done = new ManualResetEventSlim();
-        Application.LogCallback onLog = (text, stack, type) => { if (text == "UnzipCDNPkg End") done.Set(); };
-        Application.logMessageReceived += onLog;
-        PkgTool.UnzipCDNPkg(dir, url);
-        Assert.True(done.Wait(10000));
-        Application.logMessageReceived -= onLog;
+        Assert.True(PkgTool.UnzipCDNPkg(dir, url).Wait(10000));
+    }
+
+    [Fact]
+    public async Task UnzipCDNPkg_WhenTheInfoUrlFails_HandsTheErrorToItsCaller()
+    {
+        await Assert.ThrowsAsync<HttpRequestException>(() => PkgTool.UnzipCDNPkg(cdn.Dir + "/out-none", cdn.Url + "/none/info.json"));
+    }
+
+    [Fact]
+    public void Unzip_KeepsEachFileInItsSubfolder_FromDiskAndFromCdn()
+    {
+        var files = new Dictionary<string, string> { ["top.txt"] = "top", ["x/n.txt"] = "in x", ["y/n.txt"] = "in y" };
+        var url = cdn.Pack("sub", "1.0.0.1", files);
+        PkgTool.UnzipPkg(cdn.Dir + "/www/sub/res.pkg", cdn.Dir + "/sub-disk", cdn.Dir + "/www/sub/info.json");
+        UnzipCDN(cdn.Dir + "/sub-cdn", url);
+        foreach (var f in files)
+        {
+            Assert.Equal(f.Value, File.ReadAllText(cdn.Dir + "/sub-disk/" + f.Key));
+            Assert.Equal(f.Value, File.ReadAllText(cdn.Dir + "/sub-cdn/" + f.Key));
+        }
     }
 
     [Fact]

@@ -104,6 +104,37 @@ public class YGameTests : IClassFixture<Cdn>
     }
 
     [Fact]
+    public void SubfolderFiles_AreHotUpdatedAndDownloadedIntoTheirSubfolders()
+    {
+        var files = new Dictionary<string, string> { ["x/n.txt"] = "in x", ["y/n.txt"] = "in y" };
+        cdn.Pack("sub", "1.0.0.1", files);
+        cdn.Pack("sub-up", "1.0.0.2", new Dictionary<string, string>(files) { ["y/n.txt"] = "in y 2" }, whole: false);
+        var dir = cdn.Dir + "/sub";
+        var game = Start(new YGame(), "sub", dir);
+        Assert.Equal(JG_STEP.NeeUpdateRes, game.GetStep());
+        game.StartUpdateResDL();
+        Assert.True(Cdn.Until(() => game.GetStep() == JG_STEP.ResUpdateSuccess, game));
+        Assert.Equal("in y 2", File.ReadAllText(dir + "/update/y/n.txt"));
+        game.StartBgDL();
+        Assert.True(Cdn.Until(() => game.IsFinish, game));
+        foreach (var f in files) Assert.Equal(f.Value, File.ReadAllText(dir + "/res/" + f.Key));
+    }
+
+    // A whole package at the default local version still gives the local list that the update is compared with.
+    [Fact]
+    public void WholePackageAtVersion1000_ThenAnUpdate_FetchesOnlyTheChangedFile()
+    {
+        cdn.Pack("v1000", "1.0.0.0", Files);
+        cdn.Pack("v1000-up", "1.0.0.1", new Dictionary<string, string>(Files) { ["a.txt"] = "alpha 2" }, whole: false);
+        var dir = cdn.Dir + "/v1000";
+        var game = Start(new YGame(), "v1000", dir);
+        Assert.Equal(JG_STEP.NeeUpdateRes, game.GetStep());
+        game.StartUpdateResDL();
+        Assert.True(Cdn.Until(() => game.GetStep() == JG_STEP.ResUpdateSuccess, game));
+        Assert.Equal(new[] { "a.txt" }, Directory.GetFiles(dir + "/update").Select(Path.GetFileName));
+    }
+
+    [Fact]
     public void Init_WhenTheInfoUrlDoesNotAnswer_EndsInInitFail()
     {
         var game = Start(new YGame(), "missing", cdn.Dir + "/missing");

@@ -9,11 +9,12 @@ using System.Text;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace TaldeRia {
     public sealed  class PkgTool         {
 
-         public static async void UnzipCDNPkg(string unZipDir, string pkgInfoUrl, bool isClean = true) {
+         public static async Task UnzipCDNPkg(string unZipDir, string pkgInfoUrl, bool isClean = true) {
             LogUtil.Log("UnzipCDNPkg Start");
             if (isClean && Directory.Exists(unZipDir))
                 Directory.Delete(unZipDir, true);
@@ -30,7 +31,7 @@ namespace TaldeRia {
             }
             ResFileInfo[] srcLst;
             using (var client = new HttpClient()) {
-                client.DefaultRequestHeaders.Range = new RangeHeaderValue(pkInfo.offset, pkInfo.offset + pkInfo.size);
+                client.DefaultRequestHeaders.Range = new RangeHeaderValue(pkInfo.offset, pkInfo.offset + pkInfo.size - 1);
                 HttpResponseMessage response = await client.GetAsync(pkInfo.pkgUrl);
                 response.EnsureSuccessStatusCode();
 
@@ -47,6 +48,7 @@ namespace TaldeRia {
                     continue;
                 }
                 try {
+                    Directory.CreateDirectory(Path.GetDirectoryName(unZipDir + @"\" + info.fn));
                     using (var client = new HttpClient()) {
                         var from = info.offset;
                         var to = info.offset + info.size - 1;
@@ -81,6 +83,7 @@ namespace TaldeRia {
                     }
                 } catch (Exception e) {
                     LogUtil.Error("下载失败: " + e.Message);
+                    throw;
                 }
             }
             LogUtil.Log("UnzipCDNPkg End");
@@ -143,6 +146,7 @@ namespace TaldeRia {
                             continue;
                         }
                         string destMd5;
+                        Directory.CreateDirectory(Path.GetDirectoryName(destFile));
                         using (var outStream = File.Create(destFile)) {
                             var total = 0;
                             while (total < srcInfo.size) {
@@ -165,12 +169,14 @@ namespace TaldeRia {
                         destMd5 = HashUtil.GetMD5Hash(destFile);
                         if (destMd5 != srcInfo.md) {
                             LogUtil.Warning($"Equal: {destMd5 == srcInfo.md}, {destMd5},{srcInfo.fn}");
+                            File.Delete(destFile);
                         }
                     }
                 }
 
             } catch (Exception e) {
                 LogUtil.Exception(e);
+                throw;
             }
             LogUtil.Log("UnzipPkg End");
          }
@@ -289,7 +295,7 @@ namespace TaldeRia {
             using (var pkgStream = File.Create(pkgFile)) {
                 var tempBytes = new byte[1024 * 1024];
                 foreach (var file in files) {
-                    var resInfo = new ResFileInfo(file);
+                    var resInfo = new ResFileInfo(file, ResDir);
                     var offset = pkgStream.Position;
                     using (var inStream = File.OpenRead(file)) {
                         var total = 0;
@@ -329,11 +335,18 @@ namespace TaldeRia {
 
         public BaseFileInfo() { }
 
-        public BaseFileInfo(string filePath) {
+        public BaseFileInfo(string filePath, string dir) {
             var fileInfo = new FileInfo(filePath);
-            fn = fileInfo.Name;
+            fn = GetName(filePath, dir);
             size = fileInfo.Length;
             md = HashUtil.GetMD5Hash(filePath);
+        }
+
+        /// <summary>
+        /// 文件在目录中的相对路径, 用 / 分隔
+        /// </summary>
+        protected static string GetName(string filePath, string dir) {
+            return filePath.Substring(dir.Length).TrimStart('\\', '/').Replace('\\', '/');
         }
     }
 
@@ -341,9 +354,8 @@ namespace TaldeRia {
         public long offset = -1;
 
         public ResFileInfo() { }
-        public ResFileInfo(string filePath) {
-            var fileInfo = new FileInfo(filePath);
-            fn = fileInfo.Name;
+        public ResFileInfo(string filePath, string resDir) {
+            fn = GetName(filePath, resDir);
         }
     }
 

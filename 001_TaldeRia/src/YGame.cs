@@ -116,7 +116,7 @@ namespace TaldeRia
             if (!IsInit) return 0;
             if (mDict.Count > 0)
             {
-                var downloaded = (mDict.Count - mDLQueue.Count - mDLFailQueue.Count - mInDLDict.Count - mPriorityQueue.Count - nOfDL) * 1f / mDict.Count;
+                var downloaded = (mDict.Count - mDLQueue.Count - mDLFailQueue.Count - mPriorityQueue.Count - nOfDL) * 1f / mDict.Count;
                 return downloaded;
             }
             else
@@ -179,7 +179,7 @@ namespace TaldeRia
                 {
                     using (HttpClient client = new HttpClient() { Timeout = TimeSpan.FromSeconds(TIME_SPAN) })
                     {
-                        client.DefaultRequestHeaders.Range = new System.Net.Http.Headers.RangeHeaderValue(pkInfo.offset, pkInfo.offset + pkInfo.size);
+                        client.DefaultRequestHeaders.Range = new System.Net.Http.Headers.RangeHeaderValue(pkInfo.offset, pkInfo.offset + pkInfo.size - 1);
                         HttpResponseMessage response = await client.GetAsync(pkInfo.pkgUrl);
                         response.EnsureSuccessStatusCode();
                         byte[] result = await response.Content.ReadAsByteArrayAsync();
@@ -218,6 +218,7 @@ namespace TaldeRia
                 using (WebClientEx client = new WebClientEx(start, end))
                 {
                     string newFilePath = GetAssetPath(info.fn);
+                    Directory.CreateDirectory(Path.GetDirectoryName(newFilePath));
                     string tmpDownloadPath = newFilePath + ".tmp";
                     if (File.Exists(tmpDownloadPath)) File.Delete(tmpDownloadPath);
                     await client.DownloadFileTaskAsync(mPkInfo.pkgUrl, tmpDownloadPath);
@@ -250,7 +251,7 @@ namespace TaldeRia
                 mDLFailQueue.Enqueue(info);
                 try
                 {
-                    var tmpDownloadPath = GetAssetPath(fileName);
+                    var tmpDownloadPath = GetAssetPath(fileName) + ".tmp";
                     if (File.Exists(tmpDownloadPath)) File.Delete(tmpDownloadPath);
                 }
                 catch (ArgumentException)
@@ -541,7 +542,7 @@ namespace TaldeRia
                     // 保存当前资源版本
                     string localVersion = GetLocalResVer();
                     CurrentResVersion = localVersion;
-                    if (IsNewResVersion(localVersion, mPkInfo.resVer))
+                    if (IsNewResVersion(localVersion, mPkInfo.resVer) || !File.Exists(localReslstFile))
                     {
                         // 清空所有资源
                         SetJGStep(JG_STEP.CleanUpdateResCache);
@@ -808,6 +809,7 @@ namespace TaldeRia
             {
                 Directory.Delete(mUpdateResSaveDir, true);
                 LogUtil.Exception(e);
+                throw;
             }
         }
         Dictionary<string, BaseFileInfo> GetLocalResLst()
@@ -950,6 +952,7 @@ namespace TaldeRia
                 {
                     //需要保存到的本地路径,
                     string newFilePath = GetUpdateResTmpPath(info.fn);
+                    Directory.CreateDirectory(Path.GetDirectoryName(newFilePath));
                     string tmpDownloadPath = newFilePath + ".tmp";
                     if (File.Exists(tmpDownloadPath)) File.Delete(tmpDownloadPath);
                     await client.DownloadFileTaskAsync(mUpdatePkgInfo.pkgUrl, tmpDownloadPath);
@@ -983,7 +986,7 @@ namespace TaldeRia
                 mDLFailQueue.Enqueue(info);
                 try
                 {
-                    var tmpDownloadPath = GetUpdateResTmpPath(info.fn);
+                    var tmpDownloadPath = GetUpdateResTmpPath(info.fn) + ".tmp";
                     if (File.Exists(tmpDownloadPath)) File.Delete(tmpDownloadPath);
                 }
                 catch (ArgumentException)
@@ -1035,9 +1038,10 @@ namespace TaldeRia
             File.Delete(localReslstFile);
             foreach (var item in files)
             {
-                BaseFileInfo fileInfo = new BaseFileInfo(item);
+                BaseFileInfo fileInfo = new BaseFileInfo(item, mUpdateResSaveDirTmp);
                 var path = GetUpdateResSaveDir(fileInfo.fn);
                 if (File.Exists(path)) File.Delete(path);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.Move(item, path);
                 resLst[fileInfo.fn] = fileInfo;
             }

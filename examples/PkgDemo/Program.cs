@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using TaldeRia;
-using UnityEngine;
 
 static class Program
 {
@@ -29,10 +28,7 @@ static class Program
 
         PkgTool.UnzipPkg(www + "/pkg/all.pkg", work + "/unzip-disk", www + "/pkg/all.json");
         Console.WriteLine("unpacked from disk: " + Directory.GetFiles(work + "/unzip-disk").Length + " files (with pkgInfo.txt)");
-        var cdnDone = new ManualResetEvent(false);
-        Application.logMessageReceived += (text, stack, type) => { if (text == "UnzipCDNPkg End") cdnDone.Set(); };
-        PkgTool.UnzipCDNPkg(work + "/unzip-cdn", cdn + "/pkg/all.json");
-        cdnDone.WaitOne(30000);
+        PkgTool.UnzipCDNPkg(work + "/unzip-cdn", cdn + "/pkg/all.json").Wait();
         Console.WriteLine("unpacked from the CDN: " + Directory.GetFiles(work + "/unzip-cdn").Length + " files");
 
         var game = YGame.Inst;
