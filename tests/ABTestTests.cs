@@ -139,6 +139,28 @@ public class ABTestTests : IDisposable
     // The rules the jobs rest on.
 
     [Fact]
+    public void Start_OnAnObjectThatAlreadyHasAnAssetBundleManager_InitsThatOne()
+    {
+        ABTestScene.Make(data);
+        test = ABTestScene.Lay();
+        var manager = test.gameObject.AddComponent<Shark.AssetBundleManager>();
+        Engine.Frames(3);
+        Assert.Same(manager, GfxLogicBrige.Instance.ABManager);
+        Assert.Contains("Button[Login]", Screen);
+    }
+
+    [Fact]
+    public void TypeWithoutRows_StillShowsTheTypeButtons()
+    {
+        ABTestScene.Prefab("Assets/BundleData/UI/T1");
+        ABTestScene.Tables("Name\tPath\tResName\n", "Name\tPath\nGone\tGone\n", "Path\nT1\n", "Name\tPath\n");
+        Start();
+        Click(">>");
+        Click("Sub");
+        Assert.Equal(new[] { "Button[T1]" }, Rows("T"));
+    }
+
+    [Fact]
     public void Paging_StopsAtItsEdges_AndStartsAgainAfterATypeChange()
     {
         StartPaged();

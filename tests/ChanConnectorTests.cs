@@ -235,7 +235,8 @@ public class ChanConnectorTests
             ("GetChannelName", "channel"), ("getChannelData", "data"), ("getGameId", "g1"), ("getGameKey", "k1"),
             ("getPlatformId", 7), ("GetPackageName", "com.example.game"), ("getAvaliableStorageSize", 4096L));
         GfxLogicBrige.Instance.ServerName = "s1";
-        Assert.Equal(new[] { "vendor", "android", "en", "cn", "channel", "data", "g1", "k1", "com.example.game", "s1", "s1" }, new[]
+        GfxLogicBrige.Instance.ServerId = "1001";
+        Assert.Equal(new[] { "vendor", "android", "en", "cn", "channel", "data", "g1", "k1", "com.example.game", "1001", "s1" }, new[]
         {
             ChanConnector.GetDeviceVendor(), ChanConnector.GetSystemName(), ChanConnector.GetPlatformEnName(), ChanConnector.GetPlatformCnName(),
             ChanConnector.GetChannelName(), ChanConnector.getChannelData(), ChanConnector.getGameId(), ChanConnector.getGameKey(),

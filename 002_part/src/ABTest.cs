@@ -175,7 +175,8 @@ public class ABTest : MonoBehaviour
 		{
 			return;
 		}
-		if (null == base.gameObject.GetComponent<AssetBundleManager>())
+		ABManager = base.gameObject.GetComponent<AssetBundleManager>();
+		if (null == ABManager)
 		{
 			ABManager = base.gameObject.AddComponent<AssetBundleManager>();
 		}
@@ -269,12 +270,11 @@ public class ABTest : MonoBehaviour
 				return;
 			}
 		}
-		// An empty list means the current type has not been scanned yet, or no entries matched, so
-		// it rescans and draws nothing this frame.
+		// An empty list means the current type has not been scanned yet, or no entries matched (the
+		// tables may not have loaded yet), so it rescans, and the type buttons are drawn either way.
 		if (dataLst.Count <= 0)
 		{
 			Refresh(CurAssetType);
-			return;
 		}
 		float num = (float)Screen.width * 0.7f;
 		float num2 = Screen.height;
@@ -396,7 +396,7 @@ public class ABTest : MonoBehaviour
 			curPage++;
 			if (curPage > numOfPage)
 			{
-				curPage = numOfPage;
+				curPage = Mathf.Max(numOfPage, 1);
 			}
 			Refresh(curPage, ref dataLst);
 		}
@@ -498,6 +498,7 @@ public class ABTest : MonoBehaviour
 		CurSelectDataObj = null;
 		mResPath = string.Empty;
 		curPage = 1;
+		iIndex = 0;
 		// Scans before updating CurAssetType, so the list is built for tAT while CurAssetType
 		// still holds the old type.
 		Refresh(tAT);
@@ -719,7 +720,6 @@ public class ABTest : MonoBehaviour
 	private IEnumerator LoadSceneFromBundle(string sceneName, Action OnLoadFinish = null)
 	{
 		AsyncOperation curAsync = SceneManager.LoadSceneAsync(sceneName);
-		yield return curAsync;
 		// With activation turned off, progress stops at 0.9. Activation is turned back on after
 		// that, and the loop waits for isDone before the total time is logged.
 		curAsync.allowSceneActivation = false;

@@ -210,7 +210,7 @@ public class ChanConnector : MonoBehaviour
             }
             catch (Exception e)
             {
-
+                Debug.LogErrorFormat("initChannelSDK [Error]:Exception:{0}\n{1}", e.Message, e.StackTrace);
             }
         }
 
@@ -267,7 +267,8 @@ public class ChanConnector : MonoBehaviour
             }
             catch (Exception e)
             {
-
+                Debug.LogErrorFormat("startLogin [Error]:Exception:{0}\n{1}", e.Message, e.StackTrace);
+                s_LoginFailCallBack?.Invoke(e.Message);
             }
         }
 
@@ -549,7 +550,7 @@ public class ChanConnector : MonoBehaviour
             }
             catch (System.Exception e)
             {
-
+                Debug.LogErrorFormat("pay [Error]:Exception:{0}\n{1}", e.Message, e.StackTrace);
             }
         }
        
@@ -1208,7 +1209,7 @@ public class ChanConnector : MonoBehaviour
 
         public static string GetServerId()
         {
-            return GfxLogicBrige.Instance.ServerName;
+            return GfxLogicBrige.Instance.ServerId;
         }
 
 

@@ -13,5 +13,6 @@ public class GfxLogicBrige
     public string UUIDInKeyChain;
     public string ChannelType;
     public string ServerName;
+    public string ServerId;
     public AssetBundleManager ABManager;
 }
