@@ -170,9 +170,9 @@ namespace TaldeRia
         {
             DateTime curTime = DateTime.Now;
             SetJGStep(JG_STEP.GetNorResLst);
-            DLResInfo[] mResInfoLst = null;
+            DLResInfo[] resInfoLst = null;
             int nCnt = 3;
-            while (mResInfoLst == null)
+            while (resInfoLst == null)
             {
                 nCnt -= 1;
                 try
@@ -186,7 +186,7 @@ namespace TaldeRia
                         if (response.StatusCode == System.Net.HttpStatusCode.PartialContent || response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             var str = Encoding.ASCII.GetString(result);
-                            mResInfoLst = JsonMapper.ToObject<DLResInfo[]>(str);
+                            resInfoLst = JsonMapper.ToObject<DLResInfo[]>(str);
                         }
                         else
                         {
@@ -203,7 +203,7 @@ namespace TaldeRia
                     }
                 }
             }
-            return mResInfoLst;
+            return resInfoLst;
         }
         async void DownOneRes(string fileName, Action<DLResInfo, bool> dlFinish)
         {
@@ -340,7 +340,7 @@ namespace TaldeRia
             }
             return ls;
         }
-        Dictionary<string, DLResInfo> ParseArryToDict(DLResInfo[] array)
+        Dictionary<string, DLResInfo> ParseArrayToDict(DLResInfo[] array)
         {
             Dictionary<string, DLResInfo> dict = new Dictionary<string, DLResInfo>();
             foreach (var item in array)
@@ -395,31 +395,31 @@ namespace TaldeRia
                 if (!IsInit)
                 {
                     mPkInfo = await GetWholePkgInfo(mPkgInfoUrl);
-                    DLResInfo[] mResInfoLst = null;
+                    DLResInfo[] resInfoLst = null;
                     if (File.Exists(localBgDLPkgInfo))
                     {
                         var localPkgInfo = GetLocalBgDlPkgInfo();
                         if (IsNewResVersion(localPkgInfo.resVer, mPkInfo.resVer))
                         {
                             SetJGStep(JG_STEP.UpgradeNorPkg);
-                            mResInfoLst = await GetPkgResInfo(mPkInfo);
+                            resInfoLst = await GetPkgResInfo(mPkInfo);
                             await Task.Run(() =>
                             {
                                 try
                                 {
-                                    for (int i = 0; i < mResInfoLst.Length; i++)
+                                    for (int i = 0; i < resInfoLst.Length; i++)
                                     {
-                                        DLResInfo info = mResInfoLst[i];
+                                        DLResInfo info = resInfoLst[i];
                                         mDict[info.fn] = info;
                                         info.Status = DL_FILE_STATUS.READY;
                                     }
                                     SetJGStep(JG_STEP.CheckPkgResMd5);
                                     DLResInfo[] localbgRes = GetLocalBgDLResLst();
-                                    Dictionary<string, DLResInfo> dicLocal = ParseArryToDict(localbgRes);
-                                    for (int i = 0; i < mResInfoLst.Length; i++)
+                                    Dictionary<string, DLResInfo> dicLocal = ParseArrayToDict(localbgRes);
+                                    for (int i = 0; i < resInfoLst.Length; i++)
                                     {
-                                        SyncProgress((i + 1) * 1f / (mResInfoLst.Length + 1));
-                                        DLResInfo info = mResInfoLst[i];
+                                        SyncProgress((i + 1) * 1f / (resInfoLst.Length + 1));
+                                        DLResInfo info = resInfoLst[i];
                                         if (dicLocal.TryGetValue(info.fn, out DLResInfo file))
                                         {
                                             var path = GetAssetPath(info.fn);
@@ -468,15 +468,15 @@ namespace TaldeRia
                     else
                     {
                         SetJGStep(JG_STEP.DLFirstNorPkg);
-                        mResInfoLst = await GetPkgResInfo(mPkInfo);
+                        resInfoLst = await GetPkgResInfo(mPkInfo);
                         SetJGStep(JG_STEP.CheckPkgResMd5);
                         var lastResVer = GetLastPkgDLVersion();
                         var IsSameVersion = lastResVer == mPkInfo.resVer;
                         await Task.Run(() =>
                         {
-                            for (int i = 0; i < mResInfoLst.Length; i++)
+                            for (int i = 0; i < resInfoLst.Length; i++)
                             {
-                                var info = mResInfoLst[i];
+                                var info = resInfoLst[i];
                                 mDict[info.fn] = info;
                                 info.Status = DL_FILE_STATUS.READY;
                                 var path = GetAssetPath(info.fn);
@@ -494,7 +494,7 @@ namespace TaldeRia
                                             File.Delete(path);
                                     }
                                 }
-                                if (!IsSameVersion) SyncProgress((i + 1) * 1f / (mResInfoLst.Length + 1));
+                                if (!IsSameVersion) SyncProgress((i + 1) * 1f / (resInfoLst.Length + 1));
                             }
                         });
                         SetJGStep(JG_STEP.GetOrderResLst);
@@ -548,9 +548,9 @@ namespace TaldeRia
                         SetJGStep(JG_STEP.CleanUpdateResCache);
                         HashUtil.DelAndCreateDir(mUpdateResSaveDir);
                         localVersion = mPkInfo.resVer;
-                        if (mResInfoLst == null)
-                            mResInfoLst = await GetPkgResInfo(mPkInfo);
-                        SetLocalVersion(localVersion, mResInfoLst);
+                        if (resInfoLst == null)
+                            resInfoLst = await GetPkgResInfo(mPkInfo);
+                        SetLocalVersion(localVersion, resInfoLst);
                         CurrentResVersion = mPkInfo.resVer;
                     }
                     SetJGStep(JG_STEP.CheckLocalVerWithUpdatePkgInfoVer);
@@ -562,8 +562,8 @@ namespace TaldeRia
                         NeedUpdateAllSize = 0;
                         HashUtil.DelAndCreateDir(mUpdateResSaveDirTmp);
                         SetJGStep(JG_STEP.GetUpdateResLst);
-                        mResInfoLst = await GetPkgResInfo(mUpdatePkgInfo);
-                        DLResInfo[] updatePkgResLst = mResInfoLst;
+                        resInfoLst = await GetPkgResInfo(mUpdatePkgInfo);
+                        DLResInfo[] updatePkgResLst = resInfoLst;
                         await Task.Run(() =>
                         {
                             var localResList = GetLocalResLst();
@@ -675,7 +675,7 @@ namespace TaldeRia
                     if (info.IsReady())
                     {
                         Interlocked.Increment(ref nOfDL);
-                        DownOneRes(info.fn, OnDLResFinsh);
+                        DownOneRes(info.fn, OnDLResFinish);
                     }
                 }
             }
@@ -687,11 +687,11 @@ namespace TaldeRia
                 if (info.IsReady())
                 {
                     Interlocked.Increment(ref nOfDL);
-                    DownOneRes(info.fn, OnDLResFinsh);
+                    DownOneRes(info.fn, OnDLResFinish);
                 }
             }
         }
-        void OnDLResFinsh(DLResInfo info, bool IsSuccess)
+        void OnDLResFinish(DLResInfo info, bool IsSuccess)
         {
             mInDLDict.TryRemove(info.fn, out DLResInfo tmpInfo);
             if (IsSuccess)
@@ -721,7 +721,7 @@ namespace TaldeRia
         {
             if (mDict.TryGetValue(fileName, out DLResInfo info))
             {
-                if (info.IsDLSuccess())//bg 已经现在了
+                if (info.IsDLSuccess())//bg 已经下载了
                 {
                     if (dlFinish != null) dlFinish(true);
                 }
@@ -814,13 +814,13 @@ namespace TaldeRia
         }
         Dictionary<string, BaseFileInfo> GetLocalResLst()
         {
-            var mResInfo = JsonMapper.ToObject<BaseFileInfo[]>(File.ReadAllText(localReslstFile));
-            Dictionary<string, BaseFileInfo> mDic = new Dictionary<string, BaseFileInfo>();
-            foreach (var item in mResInfo)
+            var resInfo = JsonMapper.ToObject<BaseFileInfo[]>(File.ReadAllText(localReslstFile));
+            Dictionary<string, BaseFileInfo> dict = new Dictionary<string, BaseFileInfo>();
+            foreach (var item in resInfo)
             {
-                mDic[item.fn] = item;
+                dict[item.fn] = item;
             }
-            return mDic;
+            return dict;
         }
         async Task<UpdatePkgInfo> GetUpdatePkgInfo(string pkgUrl)
         {
@@ -915,12 +915,12 @@ namespace TaldeRia
                 if (info.IsReady())
                 {
                     Interlocked.Increment(ref nOfDL);
-                    DownUpDateeRes(info, OnUpDLResFinsh);
+                    DownUpdateRes(info, OnUpDLResFinish);
                 }
             }
         }
 
-        void OnUpDLResFinsh(DLResInfo info, bool IsSuccess)
+        void OnUpDLResFinish(DLResInfo info, bool IsSuccess)
         {
             while (mDLFailQueue.Count > 0)
             {
@@ -940,7 +940,7 @@ namespace TaldeRia
             Interlocked.Decrement(ref nOfDL);
             SyncUpResProgress();
         }
-        async void DownUpDateeRes(DLResInfo info, Action<DLResInfo, bool> dlFinish)
+        async void DownUpdateRes(DLResInfo info, Action<DLResInfo, bool> dlFinish)
         {
             DateTime curTime = DateTime.Now;
             try
@@ -981,7 +981,7 @@ namespace TaldeRia
             }
             catch (Exception e)
             {
-                LogUtil.Error(string.Format("DownUpDateeRes UseTime:{0} {1} {2} {3}", (DateTime.Now - curTime).Seconds, mPkInfo.pkgUrl, info.fn, e.ToString()));
+                LogUtil.Error(string.Format("DownUpdateRes UseTime:{0} {1} {2} {3}", (DateTime.Now - curTime).Seconds, mPkInfo.pkgUrl, info.fn, e.ToString()));
                 info.Status = DL_FILE_STATUS.DL_FAILD;
                 mDLFailQueue.Enqueue(info);
                 try
