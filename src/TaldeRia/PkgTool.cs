@@ -135,7 +135,6 @@ namespace TaldeRia {
                     var srcLst = LitJson.JsonMapper.ToObject<ResFileInfo[]>(File.ReadAllText(tempFile));
 
                     inStream.Seek(0, SeekOrigin.Begin);
-                    var tempStream = new StreamReader(inStream);
                     for (var i = srcLst.Length - 1; i >= 0; --i) {
                         var srcInfo = srcLst[i];
                        
@@ -191,8 +190,6 @@ namespace TaldeRia {
             if (File.Exists(pkgFile))
                 File.Delete(pkgFile);
 
-            var files = Directory.GetFiles(SrcFileDir, "*", SearchOption.AllDirectories).Where((f) => !f.EndsWith(".zip"));
-
             var resLst = BuildPkg(SrcFileDir, pkgFile);
 
             using (var pkgStream = File.OpenWrite(pkgFile)) {
@@ -240,8 +237,6 @@ namespace TaldeRia {
 
             if (File.Exists(pkgFile))
                 File.Delete(pkgFile);
-
-            var files = Directory.GetFiles(SrcFileDir, "*", SearchOption.AllDirectories).Where((f) => !f.EndsWith(".zip"));
 
             var resLst = BuildPkg(SrcFileDir, pkgFile);
 
