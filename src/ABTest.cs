@@ -45,7 +45,7 @@ public class ABTest : MonoBehaviour
 			// Converts the change in allocated bytes since AddDeubInfo to MB (1,048,576 bytes
 			// each). For example, 3,145,728 bytes gives 3.0. The result is negative if memory was
 			// freed during the load.
-			memorySize = (float)(mem2 - mem1) * 1f / 1048576f;
+			memorySize = (mem2 - mem1) * 1f / 1048576f;
 		}
 	}
 
@@ -110,7 +110,7 @@ public class ABTest : MonoBehaviour
 	{
 		// Page count rounds up. For example, 25 items at 20 per page give 2 pages, and an empty
 		// list gives 0.
-		numOfPage = Mathf.CeilToInt((float)WHLst.Count * 1f / (float)GetNumOfPage());
+		numOfPage = Mathf.CeilToInt(WHLst.Count * 1f / GetNumOfPage());
 		tmpLst.Clear();
 		// Pages start at 1. Page 1 covers indexes 0 through 19 when there are 10 rows and 2
 		// columns.
@@ -135,7 +135,7 @@ public class ABTest : MonoBehaviour
 		// Roughly once per second, builds the status line. It shows frames divided by elapsed
 		// seconds, the current asset type, and allocated and reserved memory in MB. The counters
 		// are then reset so each reading covers only the last interval.
-		if ((double)m_fDeltaTime >= 1.0)
+		if (m_fDeltaTime >= 1f)
 		{
 			if (builder == null)
 			{
@@ -143,9 +143,9 @@ public class ABTest : MonoBehaviour
 			}
 			int num = 1048576;
 			builder.Append("<color=red>");
-			builder.Append($"{(int)((float)nFramCount * 1f / m_fDeltaTime)}");
+			builder.Append($"{(int)(nFramCount * 1f / m_fDeltaTime)}");
 			builder.Append($"-type:{CurAssetType}");
-			builder.Append($"-mem:{(float)Profiler.GetTotalAllocatedMemoryLong() * 1f / (float)num}M/{(float)Profiler.GetTotalReservedMemoryLong() * 1f / (float)num}M");
+			builder.Append($"-mem:{Profiler.GetTotalAllocatedMemoryLong() * 1f / num}M/{Profiler.GetTotalReservedMemoryLong() * 1f / num}M");
 			builder.Append("</color>");
 			tipStr = builder.ToString();
 			nFramCount = 0;
@@ -166,7 +166,7 @@ public class ABTest : MonoBehaviour
 
 	private void Start()
 	{
-		base.gameObject.AddComponent<StartCoroutineManager>();
+		gameObject.AddComponent<StartCoroutineManager>();
 		SetActive(mPrefabRoot, UIRoot.list[0].gameObject);
 		ABManager = GfxLogicBrige.Instance.ABManager;
 		// If another component already created the shared AssetBundleManager, reuse it and skip
@@ -175,10 +175,10 @@ public class ABTest : MonoBehaviour
 		{
 			return;
 		}
-		ABManager = base.gameObject.GetComponent<AssetBundleManager>();
+		ABManager = gameObject.GetComponent<AssetBundleManager>();
 		if (null == ABManager)
 		{
-			ABManager = base.gameObject.AddComponent<AssetBundleManager>();
+			ABManager = gameObject.AddComponent<AssetBundleManager>();
 		}
 		GfxLogicBrige.Instance.ABManager = ABManager;
 		if (EnvUtils.IsUnity_Editor())
@@ -246,7 +246,7 @@ public class ABTest : MonoBehaviour
 
 	private void OnGUI()
 	{
-		if ((object)btnStyle == null)
+		if (btnStyle == null)
 		{
 			btnStyle = GUI.skin.button;
 			btnStyle.fontSize = 24;
@@ -258,9 +258,9 @@ public class ABTest : MonoBehaviour
 		{
 			if (!IsABInit)
 			{
-				if (null == base.gameObject.GetComponent<AssetBundleManager>())
+				if (null == gameObject.GetComponent<AssetBundleManager>())
 				{
-					ABManager = base.gameObject.AddComponent<AssetBundleManager>();
+					ABManager = gameObject.AddComponent<AssetBundleManager>();
 				}
 				ABManager.pathResolver.BundleCacheDir = PathConfig.Instance.PersistenPath + PathConfig.Instance.ResFolderPath;
 				if (null != ABManager && GUILayout.Button("ABInit"))
@@ -276,13 +276,13 @@ public class ABTest : MonoBehaviour
 		{
 			Refresh(CurAssetType);
 		}
-		float num = (float)Screen.width * 0.7f;
+		float num = Screen.width * 0.7f;
 		float num2 = Screen.height;
-		float num3 = (float)Screen.width * 0.3f;
-		GUILayout.BeginArea(new UnityEngine.Rect(num, 0f, num3, num2));
+		float num3 = Screen.width * 0.3f;
+		GUILayout.BeginArea(new Rect(num, 0f, num3, num2));
 		GUILayout.TextArea(logString, GUILayout.ExpandHeight(expand: true), GUILayout.ExpandWidth(expand: true));
 		GUILayout.EndArea();
-		GUILayout.BeginArea(new UnityEngine.Rect(0f, 0f, num, num2));
+		GUILayout.BeginArea(new Rect(0f, 0f, num, num2));
 		GUILayout.BeginHorizontal();
 		GUILayout.Label(tipStr);
 		GUILayout.Label($"{iIndex}/{dataLst.Count}");
@@ -315,7 +315,7 @@ public class ABTest : MonoBehaviour
 		{
 			if (null != curInstGo)
 			{
-				UnityEngine.Object.Destroy(curInstGo);
+				Destroy(curInstGo);
 			}
 			if (vPrefabTask != null && vPrefabTask.ABLoader != null)
 			{
@@ -329,7 +329,7 @@ public class ABTest : MonoBehaviour
 		}
 		if (CurSelectDataObj != null)
 		{
-			string text = ((!IsAuto) ? "Load" : "AutoLoad");
+			string text = IsAuto ? "AutoLoad" : "Load";
 			if (GUILayout.Button(text, GUILayout.ExpandHeight(expand: true), GUILayout.Width(num4)))
 			{
 				if (IsAuto)
@@ -344,7 +344,7 @@ public class ABTest : MonoBehaviour
 		}
 		GUILayout.EndHorizontal();
 		GUILayout.BeginVertical();
-		float num5 = num / (float)NUM_OF_COL;
+		float num5 = num / NUM_OF_COL;
 		for (int i = 0; i < NUM_OF_ROW; i++)
 		{
 			GUILayout.BeginHorizontal();
@@ -427,10 +427,7 @@ public class ABTest : MonoBehaviour
 		}
 		// Waits one second between items before selecting and loading the next one.
 		yield return new WaitForSeconds(1f);
-		List<object> list = dataLst;
-		int num = iIndex;
-		iIndex = num + 1;
-		OnResSelect(list[num]);
+		OnResSelect(dataLst[iIndex++]);
 		// Each item's completion callback either starts the next step or, after the last item,
 		// writes the report and resets iIndex to 0. If a load never calls back, the run stops at
 		// that item.
@@ -471,7 +468,7 @@ public class ABTest : MonoBehaviour
 		{
 			// Each report line is path, raw ticks, ticks divided by 10,000,000, and memory change
 			// in MB, separated by tabs. For example, 25,000,000 ticks are written as 2.5.
-			stringBuilder.AppendLine($"{loadDebug.mResPath}\t{loadDebug.mUseTime}\t{(float)loadDebug.mUseTime * 1f / 1E+07f}\t{loadDebug.memorySize}");
+			stringBuilder.AppendLine($"{loadDebug.mResPath}\t{loadDebug.mUseTime}\t{loadDebug.mUseTime * 1f / 1E+07f}\t{loadDebug.memorySize}");
 		}
 		File.WriteAllText(text, stringBuilder.ToString());
 		// Clearing the list here means the next run's report holds only its own entries.
@@ -492,7 +489,7 @@ public class ABTest : MonoBehaviour
 		logString = string.Empty;
 		if (null != curInstGo)
 		{
-			UnityEngine.Object.Destroy(curInstGo);
+			Destroy(curInstGo);
 			curInstGo = null;
 		}
 		CurSelectDataObj = null;
@@ -539,7 +536,7 @@ public class ABTest : MonoBehaviour
 	{
 		if (null != curInstGo)
 		{
-			UnityEngine.Object.Destroy(curInstGo);
+			Destroy(curInstGo);
 			curInstGo = null;
 		}
 		if (CurAssetType == ASSET_TYPE.UI)
@@ -556,7 +553,7 @@ public class ABTest : MonoBehaviour
 			{
 				SetParent(instGo, mPrefabRoot);
 				curInstGo = instGo;
-				logString = $"\n UseTime:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\n UseTime:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				instGo.layer = LayerMask.NameToLayer("UI");
 			}, mPrefabRoot);
 			ABManager.AddLoadTask(vPrefabTask);
@@ -573,7 +570,7 @@ public class ABTest : MonoBehaviour
 			{
 				SetParent(instGo, mPrefabRoot);
 				curInstGo = instGo;
-				logString = $"\n UseTime:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\n UseTime:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				instGo.layer = LayerMask.NameToLayer("UI");
 			}, mPrefabRoot);
 			ABManager.AddLoadTask(vPrefabTask);
@@ -589,7 +586,7 @@ public class ABTest : MonoBehaviour
 			logString = mResPath + "\n" + logString;
 			m_SceneLoadTask = new SceneLoadTask(mResPath, delegate(string sceneName)
 			{
-				logString = $"\nLoadedAsset:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\nLoadedAsset:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				StartCoroutine(LoadSceneFromBundle(sceneName));
 			}, tab_SceneClass.ResName);
 			ABManager.AddLoadTask(m_SceneLoadTask);
@@ -614,7 +611,7 @@ public class ABTest : MonoBehaviour
 					// empty.
 					mSprite.spriteName = component.spriteList[0].name;
 				}
-				logString = $"\n UseTime:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\n UseTime:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 			}, mPrefabRoot);
 			ABManager.AddLoadTask(vPrefabTask);
 		}
@@ -628,7 +625,7 @@ public class ABTest : MonoBehaviour
 	{
 		if (null != curInstGo)
 		{
-			UnityEngine.Object.Destroy(curInstGo);
+			Destroy(curInstGo);
 			curInstGo = null;
 		}
 		if (CurAssetType == ASSET_TYPE.UI)
@@ -644,7 +641,7 @@ public class ABTest : MonoBehaviour
 			{
 				SetParent(instGo, mPrefabRoot);
 				curInstGo = instGo;
-				logString = $"\n UseTime:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\n UseTime:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				instGo.layer = LayerMask.NameToLayer("UI");
 				OnLoadFinish?.Invoke(debugInfo, dogWatch.ElapsedTicks);
 			}, mPrefabRoot);
@@ -663,7 +660,7 @@ public class ABTest : MonoBehaviour
 			{
 				SetParent(instGo, mPrefabRoot);
 				curInstGo = instGo;
-				logString = $"\n UseTime:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\n UseTime:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				instGo.layer = LayerMask.NameToLayer("UI");
 				OnLoadFinish?.Invoke(debugInfo, dogWatch.ElapsedTicks);
 			}, mPrefabRoot);
@@ -683,7 +680,7 @@ public class ABTest : MonoBehaviour
 			LoadDebugInfo debugInfo = AddDeubInfo(mResPath);
 			m_SceneLoadTask = new SceneLoadTask(mResPath, delegate(string sceneName)
 			{
-				logString = $"\nLoadedAsset:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\nLoadedAsset:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				StartCoroutine(LoadSceneFromBundle(sceneName, delegate
 				{
 					OnLoadFinish?.Invoke(debugInfo, dogWatch.ElapsedTicks);
@@ -710,7 +707,7 @@ public class ABTest : MonoBehaviour
 					mSprite.atlas = component;
 					mSprite.spriteName = component.spriteList[0].name;
 				}
-				logString = $"\n UseTime:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
+				logString = $"\n UseTime:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
 				OnLoadFinish?.Invoke(debugInfo, dogWatch.ElapsedTicks);
 			}, mPrefabRoot);
 			ABManager.AddLoadTask(vPrefabTask);
@@ -732,7 +729,7 @@ public class ABTest : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		logString = $"ActiveScene:{(float)dogWatch.ElapsedTicks * 1f / 1E+07f}" + logString;
+		logString = $"ActiveScene:{dogWatch.ElapsedTicks * 1f / 1E+07f}" + logString;
 		OnLoadFinish?.Invoke();
 	}
 
@@ -887,7 +884,7 @@ public class ABTest : MonoBehaviour
 	/// </summary>
 	public static void SetParent(Transform childTr, Transform parent, bool active = true)
 	{
-		if (!(null == childTr) && !(null == parent))
+		if (null != childTr && null != parent)
 		{
 			childTr.SetParent(parent);
 			childTr.localPosition = Vector3.zero;
