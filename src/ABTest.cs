@@ -35,14 +35,14 @@ public class ABTest : MonoBehaviour
 		public long mem2;
 
 		/// <summary>
-		/// Completes a record started by AddDeubInfo, which sets mem1 before the load begins. Call
+		/// Completes a record started by AddDebugInfo, which sets mem1 before the load begins. Call
 		/// it only once the load has finished, so that mem2 covers the load itself.
 		/// </summary>
 		public void EndDebugInfo(long useTime)
 		{
 			mUseTime = useTime;
 			mem2 = Profiler.GetTotalAllocatedMemoryLong();
-			// Converts the change in allocated bytes since AddDeubInfo to MB (1,048,576 bytes
+			// Converts the change in allocated bytes since AddDebugInfo to MB (1,048,576 bytes
 			// each). For example, 3,145,728 bytes gives 3.0. The result is negative if memory was
 			// freed during the load.
 			memorySize = (mem2 - mem1) * 1f / 1048576f;
@@ -69,7 +69,7 @@ public class ABTest : MonoBehaviour
 
 	private bool IsABInit;
 
-	private int nFramCount;
+	private int nFrameCount;
 
 	private float m_fDeltaTime;
 
@@ -101,36 +101,36 @@ public class ABTest : MonoBehaviour
 
 	private PrefabLoadTask vPrefabTask;
 
-	private int GetNumOfPage()
+	private int GetNumPerPage()
 	{
 		return NUM_OF_ROW * NUM_OF_COL;
 	}
 
-	private void Refresh(int nPage, ref List<object> WHLst)
+	private void Refresh(int nPage, ref List<object> srcLst)
 	{
 		// Page count rounds up. For example, 25 items at 20 per page give 2 pages, and an empty
 		// list gives 0.
-		numOfPage = Mathf.CeilToInt(WHLst.Count * 1f / GetNumOfPage());
+		numOfPage = Mathf.CeilToInt(srcLst.Count * 1f / GetNumPerPage());
 		tmpLst.Clear();
 		// Pages start at 1. Page 1 covers indexes 0 through 19 when there are 10 rows and 2
 		// columns.
-		int num = GetNumOfPage() * (nPage - 1);
-		int num2 = num + GetNumOfPage() - 1;
+		int first = GetNumPerPage() * (nPage - 1);
+		int last = first + GetNumPerPage() - 1;
 		// Trims the last page so it stops at the final item instead of reading past the end of the
 		// list.
-		if (num2 > dataLst.Count - 1)
+		if (last > dataLst.Count - 1)
 		{
-			num2 = dataLst.Count - 1;
+			last = dataLst.Count - 1;
 		}
-		for (int i = num; i <= num2; i++)
+		for (int i = first; i <= last; i++)
 		{
-			tmpLst.Add(WHLst[i]);
+			tmpLst.Add(srcLst[i]);
 		}
 	}
 
 	private void Update()
 	{
-		nFramCount++;
+		nFrameCount++;
 		m_fDeltaTime += Time.deltaTime;
 		// Roughly once per second, builds the status line. It shows frames divided by elapsed
 		// seconds, the current asset type, and allocated and reserved memory in MB. The counters
@@ -141,14 +141,14 @@ public class ABTest : MonoBehaviour
 			{
 				builder = new StringBuilder();
 			}
-			int num = 1048576;
+			int oneMB = 1048576;
 			builder.Append("<color=red>");
-			builder.Append($"{(int)(nFramCount * 1f / m_fDeltaTime)}");
+			builder.Append($"{(int)(nFrameCount * 1f / m_fDeltaTime)}");
 			builder.Append($"-type:{CurAssetType}");
-			builder.Append($"-mem:{Profiler.GetTotalAllocatedMemoryLong() * 1f / num}M/{Profiler.GetTotalReservedMemoryLong() * 1f / num}M");
+			builder.Append($"-mem:{Profiler.GetTotalAllocatedMemoryLong() * 1f / oneMB}M/{Profiler.GetTotalReservedMemoryLong() * 1f / oneMB}M");
 			builder.Append("</color>");
 			tipStr = builder.ToString();
-			nFramCount = 0;
+			nFrameCount = 0;
 			m_fDeltaTime = 0f;
 			builder.Clear();
 		}
@@ -276,13 +276,13 @@ public class ABTest : MonoBehaviour
 		{
 			Refresh(CurAssetType);
 		}
-		float num = Screen.width * 0.7f;
-		float num2 = Screen.height;
-		float num3 = Screen.width * 0.3f;
-		GUILayout.BeginArea(new Rect(num, 0f, num3, num2));
+		float mainWidth = Screen.width * 0.7f;
+		float height = Screen.height;
+		float logWidth = Screen.width * 0.3f;
+		GUILayout.BeginArea(new Rect(mainWidth, 0f, logWidth, height));
 		GUILayout.TextArea(logString, GUILayout.ExpandHeight(expand: true), GUILayout.ExpandWidth(expand: true));
 		GUILayout.EndArea();
-		GUILayout.BeginArea(new Rect(0f, 0f, num, num2));
+		GUILayout.BeginArea(new Rect(0f, 0f, mainWidth, height));
 		GUILayout.BeginHorizontal();
 		GUILayout.Label(tipStr);
 		GUILayout.Label($"{iIndex}/{dataLst.Count}");
@@ -309,9 +309,9 @@ public class ABTest : MonoBehaviour
 		IsAuto = GUILayout.Toggle(IsAuto, "Auto");
 		GUILayout.EndHorizontal();
 		GUILayout.BeginHorizontal();
-		float num4 = num / 5f;
+		float btnWidth = mainWidth / 5f;
 		mResPath = GUILayout.TextField(mResPath, GUILayout.ExpandWidth(expand: true), GUILayout.ExpandHeight(expand: true));
-		if (GUILayout.Button("Release", GUILayout.ExpandHeight(expand: true), GUILayout.Width(num4)))
+		if (GUILayout.Button("Release", GUILayout.ExpandHeight(expand: true), GUILayout.Width(btnWidth)))
 		{
 			if (null != curInstGo)
 			{
@@ -329,8 +329,8 @@ public class ABTest : MonoBehaviour
 		}
 		if (CurSelectDataObj != null)
 		{
-			string text = IsAuto ? "AutoLoad" : "Load";
-			if (GUILayout.Button(text, GUILayout.ExpandHeight(expand: true), GUILayout.Width(num4)))
+			string loadText = IsAuto ? "AutoLoad" : "Load";
+			if (GUILayout.Button(loadText, GUILayout.ExpandHeight(expand: true), GUILayout.Width(btnWidth)))
 			{
 				if (IsAuto)
 				{
@@ -344,37 +344,37 @@ public class ABTest : MonoBehaviour
 		}
 		GUILayout.EndHorizontal();
 		GUILayout.BeginVertical();
-		float num5 = num / NUM_OF_COL;
+		float colWidth = mainWidth / NUM_OF_COL;
 		for (int i = 0; i < NUM_OF_ROW; i++)
 		{
 			GUILayout.BeginHorizontal();
 			for (int j = 0; j < NUM_OF_COL; j++)
 			{
-				int num6 = i * NUM_OF_COL + j;
-				if (num6 >= tmpLst.Count)
+				int idx = i * NUM_OF_COL + j;
+				if (idx >= tmpLst.Count)
 				{
 					continue;
 				}
-				string text2 = string.Empty;
+				string btnText = string.Empty;
 				if (CurAssetType == ASSET_TYPE.UI)
 				{
-					text2 = (tmpLst[num6] as Tab_UIInfo).Name;
+					btnText = (tmpLst[idx] as Tab_UIInfo).Name;
 				}
 				else if (CurAssetType == ASSET_TYPE.SubUI)
 				{
-					text2 = (tmpLst[num6] as Tab_UISubPanelPath).Path;
+					btnText = (tmpLst[idx] as Tab_UISubPanelPath).Path;
 				}
 				else if (CurAssetType == ASSET_TYPE.SCENE)
 				{
-					text2 = (tmpLst[num6] as Tab_SceneClass).Name;
+					btnText = (tmpLst[idx] as Tab_SceneClass).Name;
 				}
 				else if (CurAssetType == ASSET_TYPE.ATLAS)
 				{
-					text2 = (tmpLst[num6] as Tab_Atlas).Name;
+					btnText = (tmpLst[idx] as Tab_Atlas).Name;
 				}
-				if (GUILayout.Button(text2, GUILayout.Width(num5), GUILayout.ExpandHeight(expand: true)))
+				if (GUILayout.Button(btnText, GUILayout.Width(colWidth), GUILayout.ExpandHeight(expand: true)))
 				{
-					OnResSelect(tmpLst[num6]);
+					OnResSelect(tmpLst[idx]);
 				}
 			}
 			GUILayout.EndHorizontal();
@@ -455,14 +455,14 @@ public class ABTest : MonoBehaviour
 		loadDebugLst.Sort((LoadDebugInfo a, LoadDebugInfo b) => (a.mUseTime == b.mUseTime) ? 0 : ((a.mUseTime > b.mUseTime) ? (-1) : 1));
 		// There is one report file per asset type. Outside the editor it goes under
 		// persistentDataPath; in the editor it is a relative path. An older file is deleted first.
-		string text = $"{Application.persistentDataPath}/ABTest_{CurAssetType}.txt";
+		string logFile = $"{Application.persistentDataPath}/ABTest_{CurAssetType}.txt";
 		if (EnvUtils.IsUnity_Editor())
 		{
-			text = $"ABTest_{CurAssetType}.txt";
+			logFile = $"ABTest_{CurAssetType}.txt";
 		}
-		if (File.Exists(text))
+		if (File.Exists(logFile))
 		{
-			File.Delete(text);
+			File.Delete(logFile);
 		}
 		foreach (LoadDebugInfo loadDebug in loadDebugLst)
 		{
@@ -470,12 +470,12 @@ public class ABTest : MonoBehaviour
 			// in MB, separated by tabs. For example, 25,000,000 ticks are written as 2.5.
 			stringBuilder.AppendLine($"{loadDebug.mResPath}\t{loadDebug.mUseTime}\t{loadDebug.mUseTime * 1f / 1E+07f}\t{loadDebug.memorySize}");
 		}
-		File.WriteAllText(text, stringBuilder.ToString());
+		File.WriteAllText(logFile, stringBuilder.ToString());
 		// Clearing the list here means the next run's report holds only its own entries.
 		loadDebugLst.Clear();
 	}
 
-	private LoadDebugInfo AddDeubInfo(string resName)
+	private LoadDebugInfo AddDebugInfo(string resName)
 	{
 		LoadDebugInfo loadDebugInfo = new LoadDebugInfo();
 		loadDebugInfo.mResPath = resName;
@@ -484,7 +484,7 @@ public class ABTest : MonoBehaviour
 		return loadDebugInfo;
 	}
 
-	private void OnAssetTypeBtnClicked(ASSET_TYPE tAT)
+	private void OnAssetTypeBtnClicked(ASSET_TYPE assetType)
 	{
 		logString = string.Empty;
 		if (null != curInstGo)
@@ -496,10 +496,10 @@ public class ABTest : MonoBehaviour
 		mResPath = string.Empty;
 		curPage = 1;
 		iIndex = 0;
-		// Scans before updating CurAssetType, so the list is built for tAT while CurAssetType
+		// Scans before updating CurAssetType, so the list is built for assetType while CurAssetType
 		// still holds the old type.
-		Refresh(tAT);
-		CurAssetType = tAT;
+		Refresh(assetType);
+		CurAssetType = assetType;
 	}
 
 	private string RedirectPath(string relativePath)
@@ -636,7 +636,7 @@ public class ABTest : MonoBehaviour
 			}
 			dogWatch.Restart();
 			logString = mResPath + "\n" + logString;
-			LoadDebugInfo debugInfo = AddDeubInfo(mResPath);
+			LoadDebugInfo debugInfo = AddDebugInfo(mResPath);
 			vPrefabTask = new PrefabLoadTask(mResPath, delegate(GameObject instGo, object param1, object param2, object param3)
 			{
 				SetParent(instGo, mPrefabRoot);
@@ -655,7 +655,7 @@ public class ABTest : MonoBehaviour
 			}
 			dogWatch.Restart();
 			logString = mResPath + "\n" + logString;
-			LoadDebugInfo debugInfo = AddDeubInfo(mResPath);
+			LoadDebugInfo debugInfo = AddDebugInfo(mResPath);
 			vPrefabTask = new PrefabLoadTask(mResPath, delegate(GameObject instGo, object param1, object param2, object param3)
 			{
 				SetParent(instGo, mPrefabRoot);
@@ -677,7 +677,7 @@ public class ABTest : MonoBehaviour
 			logString = mResPath + "\n" + logString;
 			// Memory is sampled before the load starts. For scenes, the finish callback runs only
 			// after the scene has been activated.
-			LoadDebugInfo debugInfo = AddDeubInfo(mResPath);
+			LoadDebugInfo debugInfo = AddDebugInfo(mResPath);
 			m_SceneLoadTask = new SceneLoadTask(mResPath, delegate(string sceneName)
 			{
 				logString = $"\nLoadedAsset:{dogWatch.ElapsedTicks * 1f / 1E+07f} \n" + logString;
@@ -696,7 +696,7 @@ public class ABTest : MonoBehaviour
 			}
 			dogWatch.Restart();
 			logString = mResPath + "\n" + logString;
-			LoadDebugInfo debugInfo = AddDeubInfo(mResPath);
+			LoadDebugInfo debugInfo = AddDebugInfo(mResPath);
 			vPrefabTask = new PrefabLoadTask(mResPath, delegate(GameObject instGo, object param1, object param2, object param3)
 			{
 				SetParent(instGo, UIRoot.list[0].gameObject);
@@ -737,22 +737,22 @@ public class ABTest : MonoBehaviour
 	/// Builds the project asset path used to check whether an item exists. UI and SubUI paths go
 	/// under BundleData/UI, scene paths join Path and ResName, and atlas paths go under BundleData.
 	/// </summary>
-	private string GetProjResPath(string path, ASSET_TYPE assetType, string pargma1 = null)
+	private string GetProjResPath(string path, ASSET_TYPE assetType, string resName = null)
 	{
-		string empty = string.Empty;
+		string projResPath = string.Empty;
 		if (assetType == ASSET_TYPE.UI || assetType == ASSET_TYPE.SubUI)
 		{
-			empty = "Assets/BundleData/" + RedirectPath(path);
+			projResPath = "Assets/BundleData/" + RedirectPath(path);
 		}
 		else if (assetType == ASSET_TYPE.SCENE)
 		{
-			empty = "Assets" + path + "/" + pargma1;
+			projResPath = "Assets" + path + "/" + resName;
 		}
 		else if (assetType == ASSET_TYPE.ATLAS)
 		{
-			empty = "Assets/BundleData/" + path;
+			projResPath = "Assets/BundleData/" + path;
 		}
-		return empty;
+		return projResPath;
 	}
 
 	private void Refresh(ASSET_TYPE assetType)
@@ -763,9 +763,9 @@ public class ABTest : MonoBehaviour
 		{
 		case ASSET_TYPE.UI:
 		{
-			foreach (Tab_UIInfo listDatum in DataInstance<Tab_UIInfo>.Instance.ListData)
+			foreach (Tab_UIInfo uiInfo in DataInstance<Tab_UIInfo>.Instance.ListData)
 			{
-				string projResPath = GetProjResPath(listDatum.Path, assetType);
+				string projResPath = GetProjResPath(uiInfo.Path, assetType);
 				// In the editor without bundle mode, an item is listed only if its .prefab or
 				// .unity file exists on disk. Otherwise it is listed only if the dependency reader
 				// knows the hashed bundle name built from the lower-cased path.
@@ -773,69 +773,69 @@ public class ABTest : MonoBehaviour
 				{
 					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath + ".prefab"))
 					{
-						dataLst.Add(listDatum);
+						dataLst.Add(uiInfo);
 					}
 				}
 				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath.ToLower())) + ".ab") != null)
 				{
-					dataLst.Add(listDatum);
+					dataLst.Add(uiInfo);
 				}
 			}
 			break;
 		}
 		case ASSET_TYPE.SubUI:
 		{
-			foreach (Tab_UISubPanelPath listDatum2 in DataInstance<Tab_UISubPanelPath>.Instance.ListData)
+			foreach (Tab_UISubPanelPath subPanel in DataInstance<Tab_UISubPanelPath>.Instance.ListData)
 			{
-				string projResPath2 = GetProjResPath(listDatum2.Path, assetType);
+				string projResPath = GetProjResPath(subPanel.Path, assetType);
 				if (EnvUtils.IsUnity_Editor() && !EnvUtils.IsEDITOR_ABMOD())
 				{
-					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath2 + ".prefab"))
+					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath + ".prefab"))
 					{
-						dataLst.Add(listDatum2);
+						dataLst.Add(subPanel);
 					}
 				}
-				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath2.ToLower())) + ".ab") != null)
+				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath.ToLower())) + ".ab") != null)
 				{
-					dataLst.Add(listDatum2);
+					dataLst.Add(subPanel);
 				}
 			}
 			break;
 		}
 		case ASSET_TYPE.SCENE:
 		{
-			foreach (Tab_SceneClass listDatum3 in DataInstance<Tab_SceneClass>.Instance.ListData)
+			foreach (Tab_SceneClass sceneClass in DataInstance<Tab_SceneClass>.Instance.ListData)
 			{
-				string projResPath3 = GetProjResPath(listDatum3.Path, assetType, listDatum3.ResName);
+				string projResPath = GetProjResPath(sceneClass.Path, assetType, sceneClass.ResName);
 				if (EnvUtils.IsUnity_Editor() && !EnvUtils.IsEDITOR_ABMOD())
 				{
-					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath3 + ".unity"))
+					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath + ".unity"))
 					{
-						dataLst.Add(listDatum3);
+						dataLst.Add(sceneClass);
 					}
 				}
-				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath3.ToLower())) + ".ab") != null)
+				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath.ToLower())) + ".ab") != null)
 				{
-					dataLst.Add(listDatum3);
+					dataLst.Add(sceneClass);
 				}
 			}
 			break;
 		}
 		case ASSET_TYPE.ATLAS:
 		{
-			foreach (Tab_Atlas listDatum4 in DataInstance<Tab_Atlas>.Instance.ListData)
+			foreach (Tab_Atlas atlas in DataInstance<Tab_Atlas>.Instance.ListData)
 			{
-				string projResPath4 = GetProjResPath(listDatum4.Path, assetType);
+				string projResPath = GetProjResPath(atlas.Path, assetType);
 				if (EnvUtils.IsUnity_Editor() && !EnvUtils.IsEDITOR_ABMOD())
 				{
-					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath4 + ".prefab"))
+					if (File.Exists(Environment.CurrentDirectory + "/" + projResPath + ".prefab"))
 					{
-						dataLst.Add(listDatum4);
+						dataLst.Add(atlas);
 					}
 				}
-				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath4.ToLower())) + ".ab") != null)
+				else if (depInfoReader.GetAssetBundleInfo(HashUtil.Get(HashUtil.ConvertToABName(projResPath.ToLower())) + ".ab") != null)
 				{
-					dataLst.Add(listDatum4);
+					dataLst.Add(atlas);
 				}
 			}
 			break;
